@@ -173,6 +173,7 @@ namespace Stubs
 
 		void ShowAlert(AlertArguments alert)
 		{
+			// A phone set up earlier in this process (an earlier test's) stays subscribed.
 			if (Device.PlatformServices != this)
 				return;
 			Draw();
@@ -186,9 +187,10 @@ namespace Stubs
 				var answer = input.ReadLine()?.Trim();
 				if (answer == null)
 					return;
-				if (string.Equals(answer, alert.Accept, StringComparison.OrdinalIgnoreCase) || string.Equals(answer, alert.Cancel, StringComparison.OrdinalIgnoreCase))
+				var accepted = string.Equals(answer, alert.Accept, StringComparison.OrdinalIgnoreCase);
+				if (accepted || string.Equals(answer, alert.Cancel, StringComparison.OrdinalIgnoreCase))
 				{
-					alert.SetResult(string.Equals(answer, alert.Accept, StringComparison.OrdinalIgnoreCase));
+					alert.SetResult(accepted);
 					return;
 				}
 				output.WriteLine("Answer " + alert.Accept + " or " + alert.Cancel + ".");
