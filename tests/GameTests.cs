@@ -14,7 +14,6 @@ namespace BrainCheck.Tests
 	{
 		readonly StringWriter screen = new StringWriter();
 		Phone phone;
-		App app;
 
 		/// <summary>
 		/// Starts as the console start does; answers are the lines the phone reads for alerts.
@@ -22,7 +21,7 @@ namespace BrainCheck.Tests
 		NavigationPage Start(string answers = "")
 		{
 			phone = new Phone(new StringReader(answers), screen);
-			app = new App();
+			var app = new App();
 			phone.LoadApplication(app);
 			return (NavigationPage)app.MainPage;
 		}
