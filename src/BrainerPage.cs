@@ -119,8 +119,8 @@ namespace BrainCheck
 
 						if (clicked != null)
 						{
-							//so can't click on the same
-							if (b1.BackgroundColor == Color.Transparent)
+							//so can't click on the same, nor on another until a mismatch is covered
+							if (b1.BackgroundColor == Color.Transparent || secondClicked != null)
 							{
 								;
 							}

@@ -179,8 +179,8 @@ namespace BrainCheck
 						var b1 = s as Button;
 						var id = b1.AutomationId;
 						if (id == null) return;
-						//if the card is transparent no action
-						if (b1.BackgroundColor == Color.Transparent)
+						//if the card is transparent, or a mismatch is not covered yet, no action
+						if (b1.BackgroundColor == Color.Transparent || thirdClicked != null)
 							return;
 						//if null the card is first
 						if (firstClicked == null)

@@ -77,6 +77,9 @@ namespace BrainCheck.Tests
 				mismatch.Insert(odd, animals[1].First());
 				mismatch.ForEach(tile => tile.SendClicked());
 				Assert.All(mismatch, tile => Assert.True(Open(tile)));
+				// A tap before the timer has covered them flips nothing.
+				animals[0].Last().SendClicked();
+				Assert.False(Open(animals[0].Last()));
 				phone.Settle();
 				Assert.All(mismatch, tile => Assert.False(Open(tile)));
 			}
