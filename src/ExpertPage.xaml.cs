@@ -208,8 +208,8 @@ namespace BrainCheck
 							// Minutes and Seconds are components, not totals. For example, 75
 							// seconds shows as 1 minute and 15 seconds.
 							String displayTimeCheat = "Time: Minutes: " + gameDuration.Elapsed.Minutes + " Seconds: " + gameDuration.Elapsed.Seconds;
-							var exit = await DisplayAlert("You WON! ", displayTimeCheat, "Next", "Main");
-							if (exit)
+							var nextgame = await DisplayAlert("You WON! ", displayTimeCheat, "Next", "Main");
+							if (nextgame)
 							{
 								// The finished page is removed before the new round is pushed, so
 								// going back skips the old board.
