@@ -207,8 +207,8 @@ namespace BrainCheck
 							gameDuration.Stop();
 							// Minutes and Seconds are components, not totals. For example, 75
 							// seconds shows as 1 minute and 15 seconds.
-							String displayTimeCheat = "Time: Minutes: " + gameDuration.Elapsed.Minutes + " Seconds: " + gameDuration.Elapsed.Seconds;
-							var nextgame = await DisplayAlert("You WON! ", displayTimeCheat, "Next", "Main");
+							String displayTime = "Time: Minutes: " + gameDuration.Elapsed.Minutes + " Seconds: " + gameDuration.Elapsed.Seconds;
+							var nextgame = await DisplayAlert("You WON! ", displayTime, "Next", "Main");
 							if (nextgame)
 							{
 								// The finished page is removed before the new round is pushed, so
