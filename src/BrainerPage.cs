@@ -97,13 +97,13 @@ namespace BrainCheck
 				{
 					// Taking a random index and then removing it deals every image exactly once.
 					// Count falls from 20 to 1, so Next stays in range.
-					var randomImage = random.Next(images.Count);
+					var randomIndex = random.Next(images.Count);
 
 					// The button copies the AutomationId before the image leaves the list.
 					// Negative margins let it spill past its cell.
 					Button button = new Button
 					{
-						AutomationId = images[randomImage].AutomationId,
+						AutomationId = images[randomIndex].AutomationId,
 						BackgroundColor = Color.Aqua,
 						HorizontalOptions = LayoutOptions.FillAndExpand,
 						VerticalOptions = LayoutOptions.FillAndExpand,
@@ -199,10 +199,10 @@ namespace BrainCheck
 
 					// Children.Add takes column then row, so r is the column (0–3) and c the row
 					// (0–4). The image goes in first so the button draws over it.
-					grid.Children.Add(images[randomImage], r, c);
+					grid.Children.Add(images[randomIndex], r, c);
 					grid.Children.Add(button, r, c);
 				
-					images.RemoveAt(randomImage);
+					images.RemoveAt(randomIndex);
 				}
 			}
 			baseline.Children.Add(grid);
