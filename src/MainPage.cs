@@ -26,14 +26,14 @@ namespace BrainCheck
             var label = new Label { Text = "Brain Check", FontSize = 32,HorizontalOptions=LayoutOptions.Center, TextColor=Color.White};
             stackLayout.Children.Add(label);
 
-            var Button1 = new Button { Text = "Normal", VerticalOptions=LayoutOptions.Center, HorizontalOptions=LayoutOptions.Center, TextColor=Color.Red};
-            Button1.Clicked += Button1_Clicked;
+            var normalButton = new Button { Text = "Normal", VerticalOptions=LayoutOptions.Center, HorizontalOptions=LayoutOptions.Center, TextColor=Color.Red};
+            normalButton.Clicked += NormalButton_Clicked;
 
-            stackLayout.Children.Add(Button1);
-            var Button2 = new Button { Text = "Expert", VerticalOptions=LayoutOptions.Center, HorizontalOptions=LayoutOptions.Center, TextColor=Color.Red};
-            Button2.Clicked += Button2_Clicked;
+            stackLayout.Children.Add(normalButton);
+            var expertButton = new Button { Text = "Expert", VerticalOptions=LayoutOptions.Center, HorizontalOptions=LayoutOptions.Center, TextColor=Color.Red};
+            expertButton.Clicked += ExpertButton_Clicked;
 
-            stackLayout.Children.Add(Button2);
+            stackLayout.Children.Add(expertButton);
 
 
             // Banner2
@@ -49,14 +49,14 @@ namespace BrainCheck
             Content = stackLayout;
         }
 
-        private async void Button2_Clicked(object sender, EventArgs e)
+        private async void ExpertButton_Clicked(object sender, EventArgs e)
         {
             // PushAsync needs a NavigationPage as this page's host; the SetHasNavigationBar call
             // in the constructor shows that host is expected.
             await Navigation.PushAsync(new ExpertPage());
         }
 
-        private async void Button1_Clicked(object sender, EventArgs e)
+        private async void NormalButton_Clicked(object sender, EventArgs e)
         {
             await Navigation.PushAsync(new BrainerPage());
         }
